@@ -83,6 +83,10 @@ public class BossAI : MonoBehaviour
                 FollowPlayer();
             }
         }
+        else
+        {
+            ReturnToStart();
+        }
     }
 
     /// <summary>
@@ -119,8 +123,8 @@ public class BossAI : MonoBehaviour
     }
 
     /// <summary>
-    /// ReturnToStart runs only once, from here, so a single call sets the homeward velocity and the
-    /// boss keeps sliding until something stops it.
+    /// Sets the homeward velocity; Update keeps calling ReturnToStart while the boss is inactive, so
+    /// it stops at its start.
     /// </summary>
     void Deactivate()
     {

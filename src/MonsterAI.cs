@@ -82,6 +82,10 @@ public class MonsterAI : MonoBehaviour
                 FollowPlayer();
             }
         }
+        else
+        {
+            ReturnToStart();
+        }
     }
 
     void StartRiseAnimation()
@@ -114,7 +118,7 @@ public class MonsterAI : MonoBehaviour
     }
 
     /// <summary>
-    /// The homeward velocity is set once here and is not updated again after deactivation.
+    /// Sets the homeward velocity; Update keeps calling ReturnToStart until the monster is back.
     /// </summary>
     void Deactivate()
     {
