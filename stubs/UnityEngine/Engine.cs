@@ -71,7 +71,7 @@ namespace UnityEngine
 
         static IEnumerable<MonoBehaviour> Behaviours()
         {
-            return Live().SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+            return Object.FindObjectsOfType<MonoBehaviour>();
         }
 
         static void Broadcast(string message)

@@ -133,7 +133,7 @@ namespace UnityEngine
         /// </summary>
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {
-            (int, int) pair = (System.Math.Min(layer1, layer2), System.Math.Max(layer1, layer2));
+            (int, int) pair = LayerPair(layer1, layer2);
             if (ignore)
             {
                 ignored.Add(pair);
@@ -241,9 +241,12 @@ namespace UnityEngine
 
         static bool Ignored(Collider2D a, Collider2D b)
         {
-            int layerA = a.gameObject.layer;
-            int layerB = b.gameObject.layer;
-            return ignored.Contains((System.Math.Min(layerA, layerB), System.Math.Max(layerA, layerB)));
+            return ignored.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer));
+        }
+
+        static (int, int) LayerPair(int layer1, int layer2)
+        {
+            return (System.Math.Min(layer1, layer2), System.Math.Max(layer1, layer2));
         }
 
         static Vector2 Corner(BoxCollider2D box, float side)
