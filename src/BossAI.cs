@@ -47,9 +47,9 @@ public class BossAI : MonoBehaviour
 
         float distance = Vector2.Distance(transform.position, player.position);
         
-        // Activation uses 1.5 times detectionRadius while deactivation uses detectionRadius
-        // itself. With 5, it wakes at 7.5 and sleeps past 5, so the gap stops flicker at the edge.
-        if (distance <= detectionRadius * 1.5f && !isActive)
+        // Activation uses detectionRadius while deactivation uses 1.5 times detectionRadius. With
+        // 5, it wakes at 5 and sleeps past 7.5, so the gap stops flicker at the edge.
+        if (distance <= detectionRadius && !isActive && !isRising)
         {
             // Only the first activation plays the rise animation. Later wake-ups skip straight to
             // walking.
@@ -62,13 +62,13 @@ public class BossAI : MonoBehaviour
                 Activate();
             }
         }
-        else if (distance > detectionRadius && isActive && !isRising)
+        else if (distance > detectionRadius * 1.5f && isActive && !isRising)
         {
             Deactivate();
         }
 
-        // Between attackRange and detectionRadius the boss chases. Past detectionRadius,
-        // Deactivate has already sent it home.
+        // Between attackRange and detectionRadius the boss chases. Past detectionRadius it keeps
+        // its velocity until it sleeps, then walks home.
         if (isActive && !isRising)
         {
             if (distance <= attackRange)
@@ -228,7 +228,7 @@ public class BossAI : MonoBehaviour
         Gizmos.DrawWireSphere(transform.position, attackRange);
 
         Gizmos.color = Color.cyan;
-        // Cyan marks the wake-up radius, which is 1.5 times detectionRadius.
+        // Cyan marks the sleep radius, which is 1.5 times detectionRadius.
         Gizmos.DrawWireSphere(transform.position, detectionRadius * 1.5f);
     }
 }

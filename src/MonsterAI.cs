@@ -50,9 +50,9 @@ public class MonsterAI : MonoBehaviour
 
         float distance = Vector2.Distance(transform.position, player.position);
         
-        // Wakes at 1.5 times detectionRadius and sleeps past detectionRadius. With 5, that is 7.5
-        // to wake and 5 to sleep.
-        if (distance <= detectionRadius * 1.5f && !isActive)
+        // Wakes at detectionRadius and sleeps past 1.5 times detectionRadius. With 5, that is 5 to
+        // wake and 7.5 to sleep.
+        if (distance <= detectionRadius && !isActive && !isRising)
         {
             // The rise animation plays only on the first wake-up.
             if (isFirstActivation)
@@ -64,7 +64,7 @@ public class MonsterAI : MonoBehaviour
                 Activate();
             }
         }
-        else if (distance > detectionRadius && isActive && !isRising)
+        else if (distance > detectionRadius * 1.5f && isActive && !isRising)
         {
             Deactivate();
         }

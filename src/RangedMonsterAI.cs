@@ -40,13 +40,13 @@ public class RangedMonsterAI : MonoBehaviour
 
         float distance = Vector2.Distance(transform.position, player.position);
 
-        // Active from 1.5 times detectionRadius in and inactive past detectionRadius. With 7, that
-        // is 10.5 and 7, so between 7 and 10.5 the state stays as it was.
-        if (distance <= detectionRadius * 1.5f)
+        // Active from detectionRadius in and inactive past 1.5 times detectionRadius. With 7, that
+        // is 7 and 10.5, so between 7 and 10.5 the state stays as it was.
+        if (distance <= detectionRadius)
         {
             isActive = true;
         }
-        else if (distance > detectionRadius)
+        else if (distance > detectionRadius * 1.5f)
         {
             isActive = false;
         }
@@ -91,8 +91,6 @@ public class RangedMonsterAI : MonoBehaviour
         if (isDying) return;
         isDying = true;
         isActive = false;
-        // rb is dereferenced before its null check, so a Rigidbody2D is required.
-        rb.velocity = Vector2.zero;
 
         if (monsterCollider != null)
         {
@@ -101,6 +99,7 @@ public class RangedMonsterAI : MonoBehaviour
         
         if (rb != null)
         {
+            rb.velocity = Vector2.zero;
             rb.simulated = false;
         }
 

@@ -182,6 +182,15 @@ public class JobTests
         Assert.True(near);
         Run(60);
         Assert.False(near);
+
+        GameObject still = Program.Box("Still", "Monster", 2.7f, 0.5f, 1, 1).gameObject;
+        still.tag = "Monster";
+        still.AddComponent<SpriteRenderer>();
+        still.AddComponent<Animator>();
+        still.AddComponent<RangedMonsterAI>();
+        Run(1, KeyCode.Mouse0);
+        Run(80);
+        Assert.False(still);
     }
 
     [Theory]
@@ -219,15 +228,21 @@ public class JobTests
         Rigidbody2D body = monster.GetComponent<Rigidbody2D>();
 
         Run(2);
+        Assert.False(monster.GetComponent<Animator>().GetBool("Rise"));
+        target.position = new Vector3(3, 0.5f, 0);
+        Run(2);
         Assert.True(monster.GetComponent<Animator>().GetBool("Rise"));
         Run(30);
         Assert.Equal((7f, 0f), (monster.transform.position.x, body.velocity.x));
-        target.position = new Vector3(3, 0.5f, 0);
         Run(20);
         Assert.Equal(-3, body.velocity.x);
         Run(60);
         Assert.Equal(0, body.velocity.x);
-        Assert.InRange(monster.transform.position.x - 3, 0.9f, 1);
+        float x = monster.transform.position.x;
+        Assert.InRange(x - 3, 0.9f, 1);
+        target.position = new Vector3(x + 6, 0.5f, 0);
+        Run(5);
+        Assert.Equal((x, 0f), (monster.transform.position.x, body.velocity.x));
         target.position = new Vector3(-20, 0.5f, 0);
         Run(100);
         Assert.Equal((7f, 0f), (monster.transform.position.x, body.velocity.x));
@@ -259,13 +274,18 @@ public class JobTests
     [Fact]
     public void KillingTheBossReturnsToTheMenuAfterItsDeath()
     {
+        PlayerController player = null;
+        BossAI boss = null;
         Load(() =>
         {
             Program.Level();
-            Program.Player(0);
-            Program.Monster<BossAI>("Boss", 1.5f);
+            player = Program.Player(0);
+            boss = Program.Monster<BossAI>("Boss", 6);
         });
         Run(2);
+        Assert.False(boss.GetComponent<Animator>().GetBool("Rise"));
+        player.transform.position = new Vector3(4.5f, 0.5f, 0);
+        Run(1);
 
         Run(1, KeyCode.Mouse0);
         Run(170);
