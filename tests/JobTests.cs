@@ -183,6 +183,7 @@ public class JobTests
         Run(60);
         Assert.False(near);
 
+        // Built by hand, since Program.Monster adds the Rigidbody2D that a ranged monster may lack.
         GameObject still = Program.Box("Still", "Monster", 2.7f, 0.5f, 1, 1).gameObject;
         still.tag = "Monster";
         still.AddComponent<SpriteRenderer>();
