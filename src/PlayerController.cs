@@ -197,9 +197,8 @@ public class PlayerController : MonoBehaviour
 
     void Attack()
     {
-        // Negative means the cooldown has not expired yet.
-        float directAttackRange = Time.time - nextAttackTime;
-        if (directAttackRange < 0) 
+        // The cooldown has not expired yet.
+        if (Time.time < nextAttackTime)
         {
             return;
         }
