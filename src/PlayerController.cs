@@ -240,14 +240,7 @@ public class PlayerController : MonoBehaviour
 
         nextAttackTime = Time.time + attackCooldown;
         
-        if (wasJumping)
-        {
-            StartCoroutine(ResetAttackState(wasJumping));
-        }
-        else
-        {
-            StartCoroutine(ResetAttackState(false));
-        }
+        StartCoroutine(ResetAttackState(wasJumping));
     }
     
     /// <summary>
