@@ -286,7 +286,6 @@ public class JobTests
         Run(2);
         Assert.False(boss.GetComponent<Animator>().GetBool("Rise"));
         player.transform.position = new Vector3(4.5f, 0.5f, 0);
-        Run(1);
 
         Run(1, KeyCode.Mouse0);
         Run(170);
